@@ -1,0 +1,60 @@
+using UnityEngine;
+
+
+
+public class CoinSpawner : MonoBehaviour
+{
+    public Transform[] spawnPoints;
+
+    [Space]
+    public Transform tokenPrefab;
+    public float tokenSpawnTime;
+    public float tokenSpawnRandomness;
+
+    float timer;
+    float currTime;
+    int currSp;
+
+
+    private void Start()
+    {
+        // The shuffle randomizes the cycle order once, and later spawns follow that fixed order.
+        spawnPoints.ShuffleArray();
+    }
+
+    private void Update()
+    {
+        timer += Time.deltaTime;
+        // currTime starts at 0, so the first spawn happens on the first frame.
+        if (timer > currTime)
+        {
+            timer = 0;
+            nextSp();
+        }
+    }
+
+    void nextSp()
+    {
+        Transform sp = spawnPoints[currSp];
+
+        // A point that still holds a token is skipped, but its turn is still used up.
+        if (sp.childCount == 0)
+        {
+            Transform s = EZ_Pooling.EZ_PoolManager.Spawn(tokenPrefab, sp.position, Quaternion.identity);
+
+            s.parent = sp;
+        }
+
+        currSp++;
+
+        if (currSp == spawnPoints.Length)
+        {
+            currSp = 0;
+        }
+
+        // The next delay is drawn uniformly from tokenSpawnTime ± tokenSpawnRandomness, e.g. 10 ±
+        // 3 gives 7 to 13 seconds.
+        currTime = Random.Range(tokenSpawnTime - tokenSpawnRandomness, tokenSpawnTime + tokenSpawnRandomness);
+    }
+    
+}
