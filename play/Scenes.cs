@@ -124,9 +124,9 @@ public static class Scenes
         return car;
     }
 
-    static Coin Pickup(string name, string tag, bool isToken, float retrieveSpeed, float x = 0f, float z = 0f, Transform parent = null)
+    static Coin Pickup(string name, string tag, bool isToken, float retrieveSpeed, float x = 0f, float z = 0f)
     {
-        GameObject g = Obj(name, parent, x, z);
+        GameObject g = Obj(name, null, x, z);
         g.tag = tag;
         var trigger = g.AddComponent<SphereCollider>();
         trigger.isTrigger = true;
@@ -207,6 +207,7 @@ public static class Scenes
 
         Btn("Pause", hud.transform, () => { GameManager.main.pauseGame(); pause.SetActive(true); });
         Btn("Resume", pause.transform, () => { GameManager.main.resumeGame(); pause.SetActive(false); });
+        Btn("Quit", pause.transform, () => GameManager.main.restartGame());
         Btn("Restart", over.transform, () => GameManager.main.instantRestart());
         Btn("Home", over.transform, () => { over.SetActive(false); menu.SetActive(true); GameManager.main.initMenuView(); });
 

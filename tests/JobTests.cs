@@ -269,8 +269,7 @@ public class JobTests
         Assert.That(player.transform.position, Is.EqualTo(Vector3.zero));
         Assert.That(cop.isDed);
         GameManager before = gm;
-        gm.reloadGame();
-        Do("wait 0.1");
+        Do("tap Play", "tap Pause", "tap Quit", "wait 0.1");
         Assert.That(gm, Is.Not.SameAs(before));
         Assert.That(MenuController.main.menu.activeSelf);
     }

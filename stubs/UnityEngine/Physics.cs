@@ -68,7 +68,6 @@ namespace UnityEngine
     public class Collision
     {
         public GameObject gameObject;
-        public Collider collider;
         public Vector3 relativeVelocity;
         public ContactPoint[] contacts;
     }
@@ -119,8 +118,8 @@ namespace UnityEngine
                     {
                         Vector3 va = a.GetComponent<Rigidbody>()?.velocity ?? Vector3.zero, vb = b.GetComponent<Rigidbody>()?.velocity ?? Vector3.zero;
                         var contact = new[] { new ContactPoint { point = (a.worldCenter + b.worldCenter) / 2 } };
-                        Engine.SendAll(a.gameObject, "OnCollisionEnter", new Collision { gameObject = b.gameObject, collider = b, relativeVelocity = va - vb, contacts = contact });
-                        Engine.SendAll(b.gameObject, "OnCollisionEnter", new Collision { gameObject = a.gameObject, collider = a, relativeVelocity = vb - va, contacts = contact });
+                        Engine.SendAll(a.gameObject, "OnCollisionEnter", new Collision { gameObject = b.gameObject, relativeVelocity = va - vb, contacts = contact });
+                        Engine.SendAll(b.gameObject, "OnCollisionEnter", new Collision { gameObject = a.gameObject, relativeVelocity = vb - va, contacts = contact });
                     }
                 }
             touching = now;
