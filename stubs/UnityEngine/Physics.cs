@@ -101,12 +101,13 @@ namespace UnityEngine
         {
             foreach (var rb in Object.FindObjectsOfType<Rigidbody>()) rb.Step(dt);
             Collider[] all = All();
+            Rigidbody[] bodies = all.Select(c => c.GetComponent<Rigidbody>()).ToArray();
             var now = new HashSet<(Collider, Collider)>();
             for (int i = 0; i < all.Length; i++)
                 for (int j = i + 1; j < all.Length; j++)
                 {
                     Collider a = all[i], b = all[j];
-                    if (a.gameObject == b.gameObject || (!a.GetComponent<Rigidbody>() && !b.GetComponent<Rigidbody>()) || !Overlap(a, b)) continue;
+                    if (a.gameObject == b.gameObject || (!bodies[i] && !bodies[j]) || !Overlap(a, b)) continue;
                     now.Add((a, b));
                     if (touching.Contains((a, b)) || touching.Contains((b, a))) continue;
                     if (a.isTrigger || b.isTrigger)
@@ -116,7 +117,7 @@ namespace UnityEngine
                     }
                     else
                     {
-                        Vector3 va = a.GetComponent<Rigidbody>()?.velocity ?? Vector3.zero, vb = b.GetComponent<Rigidbody>()?.velocity ?? Vector3.zero;
+                        Vector3 va = bodies[i]?.velocity ?? Vector3.zero, vb = bodies[j]?.velocity ?? Vector3.zero;
                         var contact = new[] { new ContactPoint { point = (a.worldCenter + b.worldCenter) / 2 } };
                         Engine.SendAll(a.gameObject, "OnCollisionEnter", new Collision { gameObject = b.gameObject, relativeVelocity = va - vb, contacts = contact });
                         Engine.SendAll(b.gameObject, "OnCollisionEnter", new Collision { gameObject = a.gameObject, relativeVelocity = vb - va, contacts = contact });
