@@ -176,7 +176,7 @@ public static class Scenes
         camera.AddComponent<Camera>();
         camera.AddComponent<CameraShaker>();
         cam.target = player.transform;
-        cam.verticalLimit = -80f;
+        cam.verticalLimit = 80f;
         cam.horizontalLimit = 60f;
         cam.orbitSpeed = 10f;
         cam.garageRot = 150f;

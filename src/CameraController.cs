@@ -79,6 +79,7 @@ public class CameraController : MonoBehaviour
         // isZooming holds off the follow lerp until ReturnToFollow runs, which is after the tween
         // time plus idle, e.g. 0.2 + 0.1 = 0.3 s. The method is invoked by name, so renaming it
         // breaks this.
+        CancelInvoke("ReturnToFollow");
         Invoke("ReturnToFollow", zoomIdle + zoomSpeed);
         isZooming = true;
         
@@ -118,7 +119,7 @@ public class CameraController : MonoBehaviour
     {
         // Runs after tweens and lerps move the root, so neither can push it past the limits. z has
         // only a lower bound in practice.
-        transform.position = new Vector3(Mathf.Clamp(transform.position.x, -horizontalLimit, horizontalLimit), transform.position.y, Mathf.Clamp(transform.position.z, verticalLimit, 100000f));
+        transform.position = new Vector3(Mathf.Clamp(transform.position.x, -horizontalLimit, horizontalLimit), transform.position.y, Mathf.Clamp(transform.position.z, -verticalLimit, 100000f));
     }
     void FixedUpdate()
     {
@@ -177,9 +178,9 @@ public class CameraController : MonoBehaviour
     public bool inSight(Vector3 pos)
     {
         Vector3 screenPos = cam.WorldToViewportPoint(pos);
-        // Viewport coordinates run 0..1 across the screen, and points exactly on an edge count as
-        // out of sight.
-        if (screenPos.x < 1f && screenPos.x > 0f && screenPos.y < 1 && screenPos.y > 0f)
+        // Viewport coordinates run 0..1 across the screen, and points exactly on an edge or behind
+        // the camera count as out of sight.
+        if (screenPos.z > 0f && screenPos.x < 1f && screenPos.x > 0f && screenPos.y < 1 && screenPos.y > 0f)
         {
             return true;
         }

@@ -112,8 +112,8 @@ public class CarController : MonoBehaviour
         else
             enemyInput = GetComponent<FollowerInput>();
 
-        // Captured once so init can restore them after getKnocked swaps the material and zeroes
-        // the drag.
+        // Captured once, the drag then set by setStats, so init can restore them after getKnocked
+        // swaps the material and zeroes the drag.
         defaultMaterial = col.material;
         defaultDrag = rb.drag;
     }
@@ -278,6 +278,7 @@ public class CarController : MonoBehaviour
 
         mesh.mesh = data.mesh;
         rb.drag = data.drag;
+        defaultDrag = data.drag;
         health.maxHealth = data.health;
         health.currHealth = data.health;
         motor.accelerationSpeed = data.accelerationSpeed;

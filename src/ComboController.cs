@@ -37,20 +37,21 @@ public class ComboController : MonoBehaviour
                     lastTimeKilledTimer = 0;
                     isSomeoneKilled = false;
                     Vector3 avarage = Vector3.zero;
+                    int count = 0;
                     for (int i = 0; i < killedThisFrame.Count; i++)
                     {
                         var car = killedThisFrame[i];
                         if (car)
                         {
                             avarage += car.transform.position;
+                            count++;
                         }
                     }
-                    // Divides by the full count, so a destroyed car in the list pulls the average
-                    // toward the origin.
-                    avarage /= killedThisFrame.Count;
+                    // Divides by the cars still there; if none are, the camera zooms to the origin.
+                    avarage /= Mathf.Max(count, 1);
                     CameraController.main.ZoomToPos(avarage);
-                    killedThisFrame = new List<CarController>();
                     print("killed this frame = " + killedThisFrame.Count);
+                    killedThisFrame = new List<CarController>();
                     return;
                 }
             }

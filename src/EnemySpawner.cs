@@ -88,9 +88,9 @@ public class EnemySpawner : MonoBehaviour
         var enemy = EZ_PoolManager.Spawn(enemyPrefab, pos, Quaternion.identity);
         CarController carController = enemy.GetComponent<CarController>();
         carController.init();
-        // Random.Range with ints excludes the max, so level 2 picks type 0 or 1; at level 0 it
+        // Random.Range with ints excludes the max, so level 2 picks type 0, 1 or 2; at level 0 it
         // always returns 0.
-        carController.setStats(enemyTypes[Random.Range(0, currLevel)]);
+        carController.setStats(enemyTypes[Random.Range(0, currLevel + 1)]);
 
         carController.enemyInput.target = GameManager.main.player.transform;
     }

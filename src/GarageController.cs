@@ -192,8 +192,8 @@ public class GarageController : MonoBehaviour
             var clone = Instantiate(meshPrefab, pos, Quaternion.identity, slider);
             clone.GetComponent<MeshFilter>().mesh = cars[i].mesh;
         }
-        // Starts the carousel on the selected car so it lines up with currPos.
-        slider.transform.position = new Vector3(-offset * currCar, 0, 0);
+        // Starts the carousel on the selected car, where Update moves it (to -currPos).
+        slider.transform.position = new Vector3(offset * currCar, 0, 0);
         currPos = -offset * currCar;
 
     }

@@ -267,6 +267,7 @@ public class JobTests
         Do("key K", "wait 0.5", "tap Home", "wait 2");
         Assert.That(MenuController.main.menu.activeSelf);
         Assert.That(player.transform.position, Is.EqualTo(Vector3.zero));
+        Assert.That(CameraController.main.transform.position, Is.EqualTo(Vector3.zero));
         Assert.That(cop.isDed);
         GameManager before = gm;
         Do("tap Play", "tap Pause", "tap Quit", "wait 0.1");
@@ -284,12 +285,15 @@ public class JobTests
         Do("tap Buy");
         Assert.That(gm.totalCoins, Is.EqualTo(50));
         Assert.That(Text("BuyLabel"), Is.EqualTo("select"));
+        GarageController.main.cars[1].drag = 2f;
         Do("tap Buy");
         Assert.That(PlayerPrefs.GetInt("currCar"), Is.EqualTo(1));
         Assert.That(player.motor.moveSpeed, Is.EqualTo(24f));
         Do("swipe -200", "tap Buy");
         Assert.That(gm.totalCoins, Is.EqualTo(50));
         Assert.That(PlayerPrefs.GetString("purchaseData"), Does.StartWith("yyn"));
+        Do("tap Back", "tap Play", "key K", "wait 0.5", "tap Restart");
+        Assert.That(player.rb.drag, Is.EqualTo(2f));
     }
 
     [Test]
@@ -447,5 +451,8 @@ public class JobTests
         ScoreController.main.addScore("test", 150);
         Do("wait 0.1");
         Assert.That(spawner.currLevel, Is.EqualTo(1));
+        ScoreController.main.addScore("test", 600);
+        Do("wait 0.1");
+        Assert.That(Enumerable.Range(0, 6).Select(i => Cop(8f * i, 40f).health.maxHealth), Does.Contain(80f));
     }
 }

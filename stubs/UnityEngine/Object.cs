@@ -100,7 +100,8 @@ namespace UnityEngine
     {
         internal bool awoken, started;
 
-        public void Invoke(string methodName, float time) => Engine.Later(this, () => Engine.Send(this, methodName), time);
+        public void Invoke(string methodName, float time) => Engine.Later(this, () => Engine.Send(this, methodName), time, methodName);
+        public void CancelInvoke(string methodName) => Engine.Cancel(this, methodName);
         public Coroutine StartCoroutine(IEnumerator routine) { Engine.Run(this, routine); return new Coroutine(); }
         public static void print(object message) => Debug.Log(message);
     }
