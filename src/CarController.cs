@@ -360,10 +360,10 @@ public class CarController : MonoBehaviour
     {
         if (currTarget)
         {
-            CarController ai = currTarget.GetComponent<CarController>();
-            if (ai)
+            CarController targetCar = currTarget.GetComponent<CarController>();
+            if (targetCar)
             {
-                if (ai.isDed)
+                if (targetCar.isDed)
                     return;
             }
             missle.transform.position = transform.position;

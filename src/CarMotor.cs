@@ -36,26 +36,25 @@ public class CarMotor : MonoBehaviour
 
         // The z of the cross product gives the turn direction toward the input; the input is
         // normalized, so a larger angle to the input turns faster.
-        float val = Vector3.Cross(input, transform.forward.toVector2()).z;
+        float turn = Vector3.Cross(input, transform.forward.toVector2()).z;
 
-        rb.angularVelocity = new Vector3(0, val * steerSpeed, 0);
+        rb.angularVelocity = new Vector3(0, turn * steerSpeed, 0);
 
         rb.AddForce(input.toVector3() * accelerationSpeed);
 
-        float add = 0;
+        float extraSpeed = 0;
         if (boosting)
         {
             Vector3 dir = new Vector3(transform.forward.x, 0, transform.forward.z);
             rb.AddForce(dir * boostForce);
             // A boost raises the horizontal speed cap by 14 above moveSpeed, e.g. 20 becomes 34.
-            add = 14;
+            extraSpeed = 14;
         }
 
-        Vector2 a = rb.velocity.toVector2();
         // Only the horizontal speed is clamped, so vertical velocity from gravity and jumps is
         // kept.
-        Vector2 v = Vector2.ClampMagnitude(a, moveSpeed + add);
-        rb.velocity = new Vector3(v.x, rb.velocity.y, v.y);
+        Vector2 horizontalVelocity = Vector2.ClampMagnitude(rb.velocity.toVector2(), moveSpeed + extraSpeed);
+        rb.velocity = new Vector3(horizontalVelocity.x, rb.velocity.y, horizontalVelocity.y);
 
         vec = rb.velocity;
         currSpeed = vec.magnitude;

@@ -37,17 +37,17 @@ public class Coin : MonoBehaviour
     public void selectType()
     {
         // Range gives 1 to 10, so boost is 20%, fire 30%, shock 30% and health 20%.
-        int val = Random.Range(1, 11);
+        int roll = Random.Range(1, 11);
 
-        if (val <= 2)
+        if (roll <= 2)
         {
             type = "boost";
         }
-        else if (val <= 5)
+        else if (roll <= 5)
         {
             type = "fire";
         }
-        else if (val <= 8)
+        else if (roll <= 8)
         {
             type = "shock";
         }
@@ -59,32 +59,32 @@ public class Coin : MonoBehaviour
 
     public void setMesh()
     {
-        Mesh s = null;
+        Mesh tokenMesh = null;
 
         if (type == "shock")
         {
-            s = GameManager.main.shockTokenMesh;
+            tokenMesh = GameManager.main.shockTokenMesh;
         }
         else if(type == "fire")
         {
-            s = GameManager.main.fireTokenMesh;
+            tokenMesh = GameManager.main.fireTokenMesh;
         }
         else if (type == "boost")
         {
-            s = GameManager.main.boostTokenMesh;
+            tokenMesh = GameManager.main.boostTokenMesh;
         }
         else if (type == "health")
         {
-            s = GameManager.main.healthTokenMesh;
+            tokenMesh = GameManager.main.healthTokenMesh;
         }
 
         // An unknown type keeps the current mesh.
-        if (s == null)
+        if (tokenMesh == null)
         {
             return;
         }
 
-        mesh.GetComponent<MeshFilter>().mesh = s;
+        mesh.GetComponent<MeshFilter>().mesh = tokenMesh;
     }
 
     public void Update()
@@ -138,29 +138,29 @@ public class Coin : MonoBehaviour
         {
             if (isToken)
             {
-                int val = 0;
+                int particleIndex = 0;
 
                 GameManager.main.increaseAbility(type);
 
                 if (type == "shock")
                 {
-                    val = 2;
+                    particleIndex = 2;
                 }
                 else if (type == "boost")
                 {
-                    val = 3;
+                    particleIndex = 3;
                 }
                 else if (type == "fire")
                 {
-                    val = 4;
+                    particleIndex = 4;
                 }
                 else if (type == "health")
                 {
-                    val = 7;
+                    particleIndex = 7;
                 }
 
                 // The particle index depends on the token type and stays 0 for an unknown type.
-                ParticleManager.main.play(transform.position + Vector3.up, val);
+                ParticleManager.main.play(transform.position + Vector3.up, particleIndex);
 
                 isDed = true;
                 mesh.gameObject.SetActive(false);

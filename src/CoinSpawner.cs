@@ -13,7 +13,7 @@ public class CoinSpawner : MonoBehaviour
 
     float timer;
     float currTime;
-    int currSp;
+    int currSpawnPoint;
 
 
     private void Start()
@@ -29,27 +29,27 @@ public class CoinSpawner : MonoBehaviour
         if (timer > currTime)
         {
             timer = 0;
-            nextSp();
+            nextSpawnPoint();
         }
     }
 
-    void nextSp()
+    void nextSpawnPoint()
     {
-        Transform sp = spawnPoints[currSp];
+        Transform spawnPoint = spawnPoints[currSpawnPoint];
 
         // A point that still holds a token is skipped, but its turn is still used up.
-        if (sp.childCount == 0)
+        if (spawnPoint.childCount == 0)
         {
-            Transform s = EZ_Pooling.EZ_PoolManager.Spawn(tokenPrefab, sp.position, Quaternion.identity);
+            Transform token = EZ_Pooling.EZ_PoolManager.Spawn(tokenPrefab, spawnPoint.position, Quaternion.identity);
 
-            s.parent = sp;
+            token.parent = spawnPoint;
         }
 
-        currSp++;
+        currSpawnPoint++;
 
-        if (currSp == spawnPoints.Length)
+        if (currSpawnPoint == spawnPoints.Length)
         {
-            currSp = 0;
+            currSpawnPoint = 0;
         }
 
         // The next delay is drawn uniformly from tokenSpawnTime ± tokenSpawnRandomness, e.g. 10 ±

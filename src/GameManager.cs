@@ -452,10 +452,10 @@ public class GameManager : MonoBehaviour
             // Damage falls off linearly: at half the range a car takes half damage, and beyond the
             // range the result goes negative and is skipped.
             float damageMult = (range - Vector3.Distance(pos, car.transform.position)) / range;
-            float damage2 = damageMult * damage;
-            if(damage2>0)
+            float dealtDamage = damageMult * damage;
+            if(dealtDamage>0)
             {
-                car.getDamage(damage2);
+                car.getDamage(dealtDamage);
             }
             // Cars killed by this blast get no push.
             if (car.isDed)
