@@ -154,14 +154,14 @@ public class CameraController : MonoBehaviour
                 transform.Rotate(0f, orbitSpeed * Time.deltaTime, 0f);
             }
 
-            cameraHolder.transform.localPosition = cameraOrbitOffset;
+            cameraHolder.localPosition = cameraOrbitOffset;
         }
         else
         {
-            cameraHolder.transform.localPosition = Vector3.zero;
+            cameraHolder.localPosition = Vector3.zero;
             transform.eulerAngles = new Vector3(35f, 0f, 0f);
 
-            cameraHolder.localEulerAngles = new Vector3(0f, 0f, 0f);
+            cameraHolder.localEulerAngles = Vector3.zero;
 
             // zoom scales the follow offset, so boosting (target 0.7) pulls the camera closer to
             // the car.

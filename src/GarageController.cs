@@ -184,7 +184,7 @@ public class GarageController : MonoBehaviour
     }
     public void spawnCars()
     {
-        slider.transform.position = Vector3.zero;
+        slider.position = Vector3.zero;
         for (int i = 0; i < cars.Length; i++)
         {
             // Cars are laid out along -X, one offset apart, in array order.
@@ -193,7 +193,7 @@ public class GarageController : MonoBehaviour
             clone.GetComponent<MeshFilter>().mesh = cars[i].mesh;
         }
         // Starts the carousel on the selected car, where Update moves it (to -currPos).
-        slider.transform.position = new Vector3(offset * currCar, 0, 0);
+        slider.position = new Vector3(offset * currCar, 0, 0);
         currPos = -offset * currCar;
 
     }
