@@ -1,4 +1,4 @@
-// One short test for each job of ../shared/JOBS.md, then the rules that the jobs rest on, grouped by
+// One short test for each thing the game does, then the rules that those rest on, grouped by
 // class. They load the scenes that play/ builds, keep PlayerPrefs in a temporary file and drive the
 // game with the host's own commands.
 using System.IO;
@@ -7,7 +7,7 @@ using NUnit.Framework;
 using UnityEngine;
 using UnityEngine.UI;
 
-public class JobTests
+public class GameTests
 {
     string prefs;
 
@@ -60,7 +60,7 @@ public class JobTests
     }
 
     [Test]
-    public void Job01_FirstStartSendsNewPlayerToTutorialAndReturningOneToMenu()
+    public void FirstStartSendsNewPlayerToTutorialAndReturningOneToMenu()
     {
         Start("");
         Assert.That(Engine.loadedScene, Is.EqualTo(1));
@@ -72,7 +72,7 @@ public class JobTests
     }
 
     [Test]
-    public void Job02_TutorialFireSavesTutorialCompleteAndLoadsMenu()
+    public void TutorialFireSavesTutorialCompleteAndLoadsMenu()
     {
         Start("");
         Assert.That(gm.isGameStarted && MenuController.main.hud.activeSelf);
@@ -87,7 +87,7 @@ public class JobTests
     }
 
     [Test]
-    public void Job03_PlayStartsRun()
+    public void PlayStartsRun()
     {
         Start();
         Transform prop = gm.GetComponent<ObjectStorer>().objects[0];
@@ -102,7 +102,7 @@ public class JobTests
     }
 
     [Test]
-    public void Job04_StickDrivesCarAndReleasingItSlowsTime()
+    public void StickDrivesCarAndReleasingItSlowsTime()
     {
         Run();
         Do("stick 0 1", "wait 1");
@@ -122,7 +122,7 @@ public class JobTests
     }
 
     [Test]
-    public void Job05_CopsSpawnOutOfSightAndHeadForPlayer()
+    public void CopsSpawnOutOfSightAndHeadForPlayer()
     {
         Run();
         Do("key LeftControl");
@@ -135,7 +135,7 @@ public class JobTests
     }
 
     [Test]
-    public void Job06_CrashesDamageAndKnockedCopScoresAndReturnsToPool()
+    public void CrashesDamageAndKnockedCopScoresAndReturnsToPool()
     {
         Run();
         CarController cop = Cop(47.5f, 0f, 1f);
@@ -153,7 +153,7 @@ public class JobTests
     }
 
     [Test]
-    public void Job07_CoinIsCollectedAndComesBack()
+    public void CoinIsCollectedAndComesBack()
     {
         Run();
         Coin coin = Object.FindObjectsOfType<Coin>().First(c => !c.isToken && c.transform.position.z == 6f);
@@ -170,7 +170,7 @@ public class JobTests
     }
 
     [Test]
-    public void Job08_TokenRaisesAbilityAndComesBackAsNewType()
+    public void TokenRaisesAbilityAndComesBackAsNewType()
     {
         Run();
         Coin token = Token();
@@ -188,7 +188,7 @@ public class JobTests
     }
 
     [Test]
-    public void Job09_BoostSpeedsCarUpForBoostSize()
+    public void BoostSpeedsCarUpForBoostSize()
     {
         Run();
         Do("stick 0 1", "wait 0.5");
@@ -203,7 +203,7 @@ public class JobTests
     }
 
     [Test]
-    public void Job10_FireSendsMissileToLockedCop()
+    public void FireSendsMissileToLockedCop()
     {
         Run();
         CarController cop = Cop(0f, 15f);
@@ -218,7 +218,7 @@ public class JobTests
     }
 
     [Test]
-    public void Job11_ShockwaveDamagesCopsInRangeLessWithDistance()
+    public void ShockwaveDamagesCopsInRangeLessWithDistance()
     {
         Run();
         CarController near = Cop(0f, 6f), far = Cop(0f, 20f);
@@ -233,7 +233,7 @@ public class JobTests
     }
 
     [Test]
-    public void Job12_ComboOfKnockOutsZoomsCamera()
+    public void ComboOfKnockOutsZoomsCamera()
     {
         Run();
         Cop(4f, 0f, 1f);
@@ -245,7 +245,7 @@ public class JobTests
     }
 
     [Test]
-    public void Job13_GameOverSavesHighScoreAndBanksCoins()
+    public void GameOverSavesHighScoreAndBanksCoins()
     {
         Start("TutorialComplete\t1\nhighScore\t10\ntotalCoins\t5");
         Do("tap Play", "wait 1");
@@ -258,7 +258,7 @@ public class JobTests
     }
 
     [Test]
-    public void Job14_RestartHomeAndReload()
+    public void RestartHomeAndReload()
     {
         Run();
         Do("stick 0 1", "wait 1", "key K", "wait 0.5", "tap Restart", "wait 0.1");
@@ -276,7 +276,7 @@ public class JobTests
     }
 
     [Test]
-    public void Job15_GarageBuysAndSelectsCarsWithinCoins()
+    public void GarageBuysAndSelectsCarsWithinCoins()
     {
         Start("TutorialComplete\t1\ntotalCoins\t150");
         Do("tap Garage", "swipe -200");
@@ -297,7 +297,7 @@ public class JobTests
     }
 
     [Test]
-    public void Job16_SoundTogglesMuteAndAreRemembered()
+    public void SoundTogglesMuteAndAreRemembered()
     {
         Start();
         Assert.That((Text("MusicState"), Text("SfxState")), Is.EqualTo(("on", "on")));
@@ -310,7 +310,7 @@ public class JobTests
     }
 
     [Test]
-    public void Job17_PauseStopsTimeAndResumeGoesOn()
+    public void PauseStopsTimeAndResumeGoesOn()
     {
         Run();
         Do("stick 0 1", "wait 0.5", "tap Pause");
@@ -324,7 +324,7 @@ public class JobTests
     }
 
     [Test]
-    public void Job18_CameraOrbitsEasesToGarageFollowsAndShakes()
+    public void CameraOrbitsEasesToGarageFollowsAndShakes()
     {
         Start();
         Transform rig = CameraController.main.transform;
@@ -341,7 +341,7 @@ public class JobTests
     }
 
     [Test]
-    public void Job19_DeathZoneTurnsAndKnocksOutCar()
+    public void DeathZoneTurnsAndKnocksOutCar()
     {
         Run();
         Transform blade = Object.FindObjectsOfType<SphereCollider>().First(c => c.tag == "DeathZone").transform;
@@ -354,7 +354,7 @@ public class JobTests
     }
 
     [Test]
-    public void Job20_DebugKeysAndCheat()
+    public void DebugKeysAndCheat()
     {
         Start();
         Do("tap Hack", "wait 0.1");
