@@ -11,7 +11,7 @@ public class CarMotor : MonoBehaviour
     public float moveSpeed;
     public float steerSpeed;
 
-    public Vector3 vec;
+    public Vector3 velocity;
 
     public bool boosting;
     public float boostForce;
@@ -56,8 +56,8 @@ public class CarMotor : MonoBehaviour
         Vector2 horizontalVelocity = Vector2.ClampMagnitude(rb.velocity.toVector2(), moveSpeed + extraSpeed);
         rb.velocity = new Vector3(horizontalVelocity.x, rb.velocity.y, horizontalVelocity.y);
 
-        vec = rb.velocity;
-        currSpeed = vec.magnitude;
+        velocity = rb.velocity;
+        currSpeed = velocity.magnitude;
     }
 
 }
